@@ -1,0 +1,7 @@
+public enum GameState
+{
+    MainMenu,
+    Gameplay,
+    GameOverCalculate,
+    GameOver
+}

@@ -1,0 +1,8 @@
+public enum LevelObstacleMovementType
+{
+    Static,
+    None,
+    RandomForce,
+    AngularVelocity,
+    Move
+}

@@ -1,0 +1,19 @@
+public enum LevelObstacleShape
+{
+    Cube,
+    Cylinder,
+    Cone4,
+    Sphere,
+    Hex,
+    Hourglass,
+    Diamond,
+    Drop,
+    Pawn,
+    Star,
+    Pyramid,
+    Tri,
+    X,
+    Icosahedron,
+    Icosphere,
+    Cubeshan
+}
