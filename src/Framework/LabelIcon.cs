@@ -1,0 +1,7 @@
+namespace MMO.Framework
+{
+    public enum LabelIcon
+    {
+        Orange
+    }
+}

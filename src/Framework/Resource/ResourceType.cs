@@ -1,0 +1,7 @@
+namespace MMO.Framework.Resource
+{
+    public enum ResourceType
+    {
+        TYPE_ASSETDATABASE
+    }
+}

@@ -1,0 +1,7 @@
+namespace MMO.Framework.UI
+{
+    public enum EWindowMaskType
+    {
+        None
+    }
+}
