@@ -50,6 +50,7 @@ public class Level : MonoBehaviour
             levelObstacleArray.obstacleOffsetY = levelObstacleData.obstacleOffsetY;
             levelObstacleArray.obstacleRotation = levelObstacleData.obstacleRotation;
             levelObstacleArray.obstacleScale = levelObstacleData.obstacleScale;
+            levelObstacleArray.obstacleMass = levelObstacleData.obstacleMass;
             levelObstacleArray.obstacleGroupRowCount = levelObstacleData.obstacleGroupRowCount;
             levelObstacleArray.obstacleGroupColCount = levelObstacleData.obstacleGroupColCount;
             levelObstacleArray.obstacleGroupOffsetX = levelObstacleData.obstacleGroupOffsetX;
