@@ -98,31 +98,39 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void ObstacleGridsAndNumberRowsAreLaidOutWithSkippedSlotsKept()
+    public void ALevelLaysOutObstacleGridsAndNumberRowsWithSkippedSlotsKept()
     {
         Start(GameMode.Tank3);
-        LevelObstacleArray grid = new GameObject("grid").AddComponent<LevelObstacleArray>();
-        grid.transform.position = new Vector3(0, 0, 100);
-        grid.obstacleRowCount = 3;
-        grid.obstacleColCount = 2;
-        grid.obstacleOffsetY = 1.5f;
-        grid.obstacleGroupRowCount = 2;
-        grid.obstacleGroupOffsetX = 5;
-        grid.obstacleMass = 4;
-        grid.Generate();
-        LevelObstacle[] obstacles = grid.GetComponentsInChildren<LevelObstacle>();
+        LevelData data = new LevelData();
+        data.obstacles.Add(new LevelObstacleData
+        {
+            obstaclePositionStart = new Vector3(0, 0, 100),
+            obstacleScale = Vector3.one,
+            obstacleRowCount = 3,
+            obstacleColCount = 2,
+            obstacleOffsetY = 1.5f,
+            obstacleGroupRowCount = 2,
+            obstacleGroupOffsetX = 5,
+            obstacleMass = 4
+        });
+        LevelNumberObstacleData gaps = new LevelNumberObstacleData();
+        gaps.numberData1.number = 0;
+        gaps.numberData3.number = -2;
+        data.numberObstacles.Add(new LevelNumberObstacleData());
+        data.numberObstacles.Add(gaps);
+        Level level = new GameObject("Level").AddComponent<Level>();
+        level.ImportLevelData(data);
 
+        LevelObstacle[] obstacles = level.GetComponentsInChildren<LevelObstacle>();
         Assert.Equal(12, obstacles.Length);
         Assert.Contains(obstacles, o => o.transform.position.Equals(new Vector3(5 + 2, 0, 101.5f)));
         Assert.All(obstacles, o => Assert.Equal(4, o.rb.mass));
-        Assert.Null(grid.obstacleTrigger);
+        Assert.Empty(level.GetComponentsInChildren<LevelObstacleTrigger>());
 
-        LevelNumberObstacleArray row = new GameObject("row").AddComponent<LevelNumberObstacleArray>();
-        row.numberData1.number = 0;
-        row.numberData3.number = -2;
-        row.Generate();
-        float[] xs = row.GetComponentsInChildren<LevelNumberObstacle>().Select(b => b.transform.position.x).ToArray();
-        Assert.Equal(new[] { -3.4f, 0f, 3.4f }, xs.Select(x => (float)System.Math.Round(x, 2)));
+        LevelNumberObstacle[] blocks = level.GetComponentsInChildren<LevelNumberObstacle>();
+        Assert.Equal(5, blocks.Count(b => b.transform.position.z == 20));
+        float[] xs = blocks.Where(b => b.transform.position.z == 27).Select(b => (float)System.Math.Round(b.transform.position.x, 2)).ToArray();
+        Assert.Equal(new[] { -3.4f, 0f, 3.4f }, xs);
     }
 
     [Fact]
