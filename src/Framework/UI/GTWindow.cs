@@ -27,7 +27,7 @@ namespace MMO.Framework.UI
         /// <summary>
         /// Runs OnAwake, then OnAddButtonListener, once the prefab is bound.
         /// </summary>
-        public void Bind(Transform root)
+        internal void Bind(Transform root)
         {
             transform = root;
             OnAwake();
