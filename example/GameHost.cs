@@ -146,8 +146,7 @@ public static class GameHost
         }
         if (world.mainMenuWindow != null)
         {
-            IEnumerable<string> texts = world.mainMenuWindow.transform.GetComponentsInChildren<Text>().Where(t => t.gameObject.activeInHierarchy).Select(t => t.text);
-            seen["panel"] = string.Join(" | ", texts);
+            seen["panel"] = string.Join(" | ", world.mainMenuWindow.transform.GetComponentsInChildren<Text>().Select(t => t.text));
         }
         LevelNumberObstacle[] blocks = world.level.GetComponentsInChildren<LevelNumberObstacle>();
         int hitsLeft = blocks.Sum(b => int.Parse(b.GetComponentInChildren<TextMesh>().text));

@@ -42,6 +42,7 @@ public static class Program
         }
         // A few seconds more, so what the last step started can be seen to end.
         GameHost.Frames(150, report);
+        UnityEngine.EngineHost.Quit();
         Console.WriteLine("level saved: {0}", UserPrefs.Read().level);
         return 0;
     }
