@@ -40,23 +40,20 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        private static AsyncOperation loading;
-
         /// <summary>Raised once the scene's old objects are gone; the host builds the scene's objects.</summary>
         public static event Action<Scene> sceneLoaded;
 
         /// <summary>The load happens at the end of this frame.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            EngineHost.sceneLoads.Add(sceneName);
-            loading = new AsyncOperation();
-            return loading;
+            AsyncOperation op = new AsyncOperation();
+            EngineHost.sceneLoads.Add((sceneName, op));
+            return op;
         }
 
         internal static void RaiseLoaded(string sceneName)
         {
             sceneLoaded?.Invoke(new Scene { name = sceneName });
-            loading.isDone = true;
         }
     }
 }
