@@ -27,10 +27,11 @@ public class Ball : MonoBehaviour
             case GameState.Gameplay:
                 float sensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
 
-                if (Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(0) || !lastTouch)
                 {
                     lastTouchPos = Input.mousePosition;
                 }
+                lastTouch = Input.GetMouseButton(0);
 
                 if (Input.GetMouseButton(0))
                 {

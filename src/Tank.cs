@@ -186,10 +186,11 @@ public class Tank2 : TankBase
                 Vector3 offset = Vector2.zero;
                 float sensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
 
-                if (Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(0) || !lastTouch)
                 {
                     lastTouchPos = Input.mousePosition;
                 }
+                lastTouch = Input.GetMouseButton(0);
 
                 if (Input.GetMouseButton(0))
                 {

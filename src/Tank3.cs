@@ -115,10 +115,11 @@ public class Tank3 : TankBase
                 Vector3 direction = Vector2.zero;
                 float mouseSensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
                 // Re-anchoring on press stops a jump from wherever the previous drag ended.
-                if (Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(0) || !lastTouch)
                 {
                     lastTouchPos = Input.mousePosition;
                 }
+                lastTouch = Input.GetMouseButton(0);
 
                 if (Input.GetMouseButton(0))
                 {

@@ -105,10 +105,11 @@ public class Tank4 : TankBase
                 float mouseSensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
                 // Re-anchoring on press stops the first drag step from jumping from an old
                 // position.
-                if (Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(0) || !lastTouch)
                 {
                     lastTouchPos = Input.mousePosition;
                 }
+                lastTouch = Input.GetMouseButton(0);
 
                 if (Input.GetMouseButton(0))
                 {

@@ -99,10 +99,11 @@ public class Tank5 : TankBase
                 Vector3 direction = Vector2.zero;
                 float mouseSensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
                 // Resetting the anchor on press keeps the first drag delta at zero.
-                if (Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(0) || !lastTouch)
                 {
                     lastTouchPos = Input.mousePosition;
                 }
+                lastTouch = Input.GetMouseButton(0);
 
                 if (Input.GetMouseButton(0))
                 {

@@ -78,7 +78,10 @@ public class JobTests : GameTest
 
     [Theory]
     [InlineData(GameMode.Ball)]
+    [InlineData(GameMode.Tank2)]
     [InlineData(GameMode.Tank3)]
+    [InlineData(GameMode.Tank4)]
+    [InlineData(GameMode.Tank5)]
     [InlineData(GameMode.Ship1)]
     public void ADragSteersThePlayerWithinTheTrack(GameMode mode)
     {
@@ -90,6 +93,14 @@ public class JobTests : GameTest
         Play("move 1080 960", "move 2000 960", "wait 3");
         Assert.Equal(4.5f, Player.transform.position.x, 3);
         Play("move -2000 960", "move -3000 960", "wait 3");
+        Assert.Equal(-4.5f, Player.transform.position.x, 3);
+
+        // A new press read in frames that run no physics step still starts the drag where it lands.
+        Play("up", "wait 2");
+        EngineHost.SetPointer(true, 1000, 960);
+        EngineHost.Step(0.005f);
+        EngineHost.Step(0.005f);
+        GameHost.Frames(3);
         Assert.Equal(-4.5f, Player.transform.position.x, 3);
     }
 
