@@ -628,10 +628,11 @@ public class GTWorld : MonoBehaviour
 
                 // Slerp toward zero at rate fixedDeltaTime * 10 eases the camera target to a stop
                 // after game over, instead of halting it at once.
+                float lastSpeed = camVelocity.magnitude;
                 camVelocity = Vector3.Slerp(camVelocity, Vector3.zero, Time.fixedDeltaTime * 10f);
-                // Once speed drops below 0.01, this branch runs again on every later GameOver
-                // step. Each pass adds a new tumbling timer for every pawn after a win.
-                if (camVelocity.magnitude < 0.01f)
+                // On the step that speed drops below 0.01, each pawn gets one tumbling timer after
+                // a win.
+                if (camVelocity.magnitude < 0.01f && lastSpeed >= 0.01f)
                 {
                     for (int i = 0; i < pawns.Count; i++)
                     {

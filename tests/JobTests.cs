@@ -228,6 +228,21 @@ public class JobTests : GameTest
     }
 
     [Fact]
+    public void AfterAPawnWinEachPawnGetsOneTumbleOnceTheCameraStops()
+    {
+        Start(GameMode.Tank2);
+        Play("tap 540 960");
+        World.pawns.ForEach(pawn => pawn.transform.position += new Vector3(0, 0, 100));
+        Until(() => World.state == GameState.GameOver);
+        Assert.Equal(GameOverType.Win, World.gameOverType);
+
+        GameHost.Frames(100);
+        Assert.True(GTWorld.camVelocity.magnitude < 0.01f);
+        var timers = (System.Collections.IList)typeof(MMO.Framework.Timer.GTTimerManager).GetField("timers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MMO.Framework.Timer.GTTimerManager.Instance);
+        Assert.Empty(timers);
+    }
+
+    [Fact]
     public void ATapOnTheGameOverTextGoesBackToTheMainMenuWithTheLevelRebuilt()
     {
         Start(GameMode.Tank5);
