@@ -55,9 +55,11 @@ public class CameraController : MonoBehaviour
             }
             else if (c.CurrentState != CameraShakeState.Inactive)
             {
-                // UpdateShake is called twice per instance each frame.
-                posAddShake += c.UpdateShake().MultiplyVectors(c.PositionInfluence);
-                rotAddShake += c.UpdateShake().MultiplyVectors(c.RotationInfluence);
+                // UpdateShake is called once per instance each frame; position and rotation use
+                // the same sample.
+                Vector3 shake = c.UpdateShake();
+                posAddShake += shake.MultiplyVectors(c.PositionInfluence);
+                rotAddShake += shake.MultiplyVectors(c.RotationInfluence);
             }
         }
 

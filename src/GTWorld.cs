@@ -530,12 +530,11 @@ public class GTWorld : MonoBehaviour
     }
     private void GenerateProgress(Transform p)
     {
-        // Progress is the percentage of level length covered, measured from z = 18 rather than
-        // from startPositionZ. For example, with length 200 and the tank at z = 118, (118 - 18) *
-        // 100 / 200 gives 50.
-        progress = Mathf.FloorToInt(((p).transform.position.z - 18) * 100f / level.length);
-        // The clamp keeps the value in 0..100 both before the runner reaches z = 18 and after it
-        // passes the end of the track.
+        // Progress is the percentage of level length covered, measured from startPositionZ. For
+        // example, with length 200 and the tank at z = 114, (114 - 14) * 100 / 200 gives 50.
+        progress = Mathf.FloorToInt(((p).transform.position.z - startPositionZ) * 100f / level.length);
+        // The clamp keeps the value in 0..100 both before the runner reaches startPositionZ and
+        // after it passes the end of the track.
         progress = Mathf.Clamp(progress, 0, 100);
     }
     #endregion

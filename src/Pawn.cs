@@ -73,7 +73,7 @@ public class Pawn : MonoBehaviour
 
     void Update()
     {
-        if (m_AnimationState != null)
+        if (m_AnimationName != string.Empty)
         {
             if (m_AnimationName != "tumbling")
             {

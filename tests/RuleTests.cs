@@ -15,8 +15,8 @@ public class RuleTests : GameTest
     public void ProgressStaysWithinZeroToHundred()
     {
         Start(GameMode.Tank5);
-        Play("tap 540 960", "wait 100");
-        Assert.True(Player.transform.position.z < 18);
+        Play("tap 540 960", "wait 80");
+        Assert.True(Player.transform.position.z < 14);
         Assert.Equal(0, World.progress);
 
         Player.transform.position = new Vector3(0, 0.75f, 1000);
