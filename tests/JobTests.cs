@@ -240,6 +240,7 @@ public class JobTests : GameTest
         Assert.True(GTWorld.camVelocity.magnitude < 0.01f);
         var timers = (System.Collections.IList)typeof(MMO.Framework.Timer.GTTimerManager).GetField("timers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MMO.Framework.Timer.GTTimerManager.Instance);
         Assert.Empty(timers);
+        Assert.All(World.pawns, pawn => Assert.Equal(1, pawn.GetComponent<Animator>().speed));
     }
 
     [Fact]
