@@ -233,9 +233,9 @@ public class GTWorld : MonoBehaviour
                 ball.transform.localPosition = move.transform.position + new Vector3(0f, 0f, 2f);
                 ball.rb.velocity = Vector3.zero;
 
-                // Players go on layer 8 and pawns on layer 9. Any collision or camera setup that
-                // depends on these layer numbers must match.
-                GTTools.SetLayer(ball.gameObject, 8);
+                // Players go on the player layer and pawns on the pawn layer. Any collision or
+                // camera setup that depends on these layers must match.
+                GTTools.SetLayer(ball.gameObject, GTLayer.LayerPlayer);
 
 
                 break;
@@ -356,14 +356,14 @@ public class GTWorld : MonoBehaviour
             tank.rb.velocity = Vector3.zero;
             tank.ResetPlayer();
 
-            GTTools.SetLayer(tank.gameObject, 8);
+            GTTools.SetLayer(tank.gameObject, GTLayer.LayerPlayer);
         }
         if (ship != null)
         {
             ship.rb.velocity = Vector3.zero;
 
             ship.ResetPlayer();
-            GTTools.SetLayer(ship.gameObject, 8);
+            GTTools.SetLayer(ship.gameObject, GTLayer.LayerPlayer);
         }
 
 
@@ -428,7 +428,7 @@ public class GTWorld : MonoBehaviour
             {
                 pawns[i].PlayAnimation("idle@loop", UnityEngine.Random.Range(0f, .9f));
             }
-            GTTools.SetLayer(pawn.gameObject, 9);
+            GTTools.SetLayer(pawn.gameObject, GTLayer.LayerPawn);
         }
     }
 

@@ -55,7 +55,7 @@ public class LevelObstacle : MonoBehaviour
         {
             // Touching another obstacle only stops the tween; the obstacle keeps isMovingObject
             // set.
-            case 10:
+            case GTLayer.LayerObstacle:
                 if (motionTweener != null)
                 {
                     motionTweener.Kill();
@@ -63,9 +63,9 @@ public class LevelObstacle : MonoBehaviour
                 break;
             // Any of these layers ends motion for good: the tween is killed, drag is added so the
             // body slows down, and the component is disabled.
-            case 8:
-            case 9:
-            case 15:
+            case GTLayer.LayerPlayer:
+            case GTLayer.LayerPawn:
+            case GTLayer.LayerTankBullet:
                 hasContinuousMotion = false;
                 isMovingObject = false;
                 rb.drag = 0.8f;

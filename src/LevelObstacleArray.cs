@@ -91,9 +91,9 @@ public class LevelObstacleArray : MonoBehaviour
                     for (int j = 0; j < obstacleColCount; ++j)
                     {
                         GameObject instance = GTResourceManager.Instance.GetObject(path);
-                        // Layer 10 is the layer that makes Pawn and Ship1 die on contact and that
-                        // LevelObstacle treats as another obstacle.
-                        instance.layer = 10;
+                        // The obstacle layer makes Pawn and Ship1 die on contact, and LevelObstacle
+                        // treats it as another obstacle.
+                        instance.layer = GTLayer.LayerObstacle;
                         instance.transform.parent = m_ObstacleChildTransform;
                         instance.transform.localPosition = new Vector3(i * obstacleOffsetX + newXO, 0, j * obstacleOffsetY + newYO);
                         instance.transform.localEulerAngles = obstacleRotation;
@@ -115,7 +115,7 @@ public class LevelObstacleArray : MonoBehaviour
         if (movementType != LevelObstacleMovementType.Static && obstacleTrigger == null)
         {
             GameObject trigger = new GameObject("LevelObstacleTrigger");
-            trigger.layer = 12;
+            trigger.layer = GTLayer.LayerObstacleTrigger;
             obstacleTrigger = trigger.AddComponent<LevelObstacleTrigger>();
             obstacleTrigger.gameObject.GET<BoxCollider>();
             obstacleTrigger.transform.parent = this.transform;

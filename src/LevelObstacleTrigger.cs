@@ -2,7 +2,7 @@ using MMO.Framework;
 using UnityEngine;
 
 /// <summary>
-/// Zone that starts its parent array's motion when something on layer 13 enters.
+/// Zone that starts its parent array's motion when something on the motion trigger layer enters.
 /// </summary>
 public class LevelObstacleTrigger : MonoBehaviour
 {
@@ -13,7 +13,7 @@ public class LevelObstacleTrigger : MonoBehaviour
     {
         boxCollider = gameObject.GET<BoxCollider>();
         boxCollider.isTrigger = true;
-        gameObject.layer = 12;
+        gameObject.layer = GTLayer.LayerObstacleTrigger;
     }
 
     /// <summary>
@@ -24,16 +24,16 @@ public class LevelObstacleTrigger : MonoBehaviour
         boxCollider = gameObject.GET<BoxCollider>();
         boxCollider.isTrigger = true;
         boxCollider.size = size;
-        gameObject.layer = 12;
+        gameObject.layer = GTLayer.LayerObstacleTrigger;
     }
 
     void OnTriggerEnter(Collider collider)
     {
         int layer = collider.gameObject.layer;
-        if (layer == 13)
+        if (layer == GTLayer.LayerMotionTrigger)
         {
-            // The owner is looked up on every entry, so each layer-13 entry restarts motion on all
-            // obstacles.
+            // The owner is looked up on every entry, so each motion trigger entry restarts motion on
+            // all obstacles.
             owner = GetComponentInParent<LevelObstacleArray>();
             owner.ApplyMotionTrigger();
         }

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Running figure that dies on touching layer 10 or 14; the round ends once no pawns remain.
+/// Running figure that dies on touching an obstacle or a dynamic obstacle; the round ends once no
+/// pawns remain.
 /// </summary>
 public class Pawn : MonoBehaviour
 {
@@ -43,7 +44,7 @@ public class Pawn : MonoBehaviour
             return;
         }
 
-        if (other.gameObject.layer == 10 || other.gameObject.layer == 14)
+        if (other.gameObject.layer == GTLayer.LayerObstacle || other.gameObject.layer == GTLayer.LayerObstacleDynamic)
         {
             Dead();
         }
@@ -60,8 +61,8 @@ public class Pawn : MonoBehaviour
         isDead = true;
         PlayAnimation("die");
 
-        // Moved to layer 2 so further collisions no longer count against it.
-        MMO.Framework.GTTools.SetLayer(gameObject, 2);
+        // Moved to the Ignore Raycast layer so further collisions no longer count against it.
+        MMO.Framework.GTTools.SetLayer(gameObject, GTLayer.LayerIgnoreRaycast);
 
         if (GTWorld.Instance.pawns.Count == 0)
         {

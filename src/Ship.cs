@@ -56,7 +56,7 @@ public class Ship1 : ShipBase
             return;
         }
 
-        if (other.gameObject.layer == 10)
+        if (other.gameObject.layer == GTLayer.LayerObstacle)
         {
             Dead();
         }
