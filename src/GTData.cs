@@ -1,5 +1,4 @@
 using MMO.Framework;
-using UnityEngine;
 
 public class GTData : GTSingleton<GTData>
 {

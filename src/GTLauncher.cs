@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using MMO.Framework;
 using MMO.Framework.Audio;
 using MMO.Framework.Log;
@@ -8,7 +7,6 @@ using MMO.Framework.Timer;
 using MMO.Framework.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// GT框架启动器

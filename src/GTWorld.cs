@@ -146,7 +146,7 @@ public class GTWorld : MonoBehaviour
 
         // The camera target starts at z = 10. Player and pawn offsets are added to this point, so
         // changing it moves every starting position.
-        move.transform.position = new Vector3(0f, 1f, 2f + 8f);
+        move.transform.position = new Vector3(0f, 1f, 10f);
 
         gameCamera.target = move.transform;
 
@@ -376,8 +376,7 @@ public class GTWorld : MonoBehaviour
         // the frame, so the list is cleared at once to drop the references.
         for (int i = 0; i < pawns.Count; i++)
         {
-            Pawn v = pawns[i];
-            Destroy(v.gameObject);
+            Destroy(pawns[i].gameObject);
         }
 
         pawns.Clear();
@@ -393,7 +392,7 @@ public class GTWorld : MonoBehaviour
             }
             else
             {
-                go = Instantiate(Resources.Load<GameObject>($"Prefabs/Players/Pawn_1"));
+                go = Instantiate(Resources.Load<GameObject>("Prefabs/Players/Pawn_1"));
             }
             Pawn pawn = GTTools.GET<Pawn>(go);
             pawns.Add(pawn);
@@ -409,7 +408,7 @@ public class GTWorld : MonoBehaviour
                     pawn.transform.localPosition = new Vector3(0.5f, -0.49f, -1.8565f) + move.transform.position;
                     break;
                 case 3:
-                    pawn.transform.localPosition = new Vector3(-1f, -0.49f, -2.713f) + move.transform.position; ;
+                    pawn.transform.localPosition = new Vector3(-1f, -0.49f, -2.713f) + move.transform.position;
                     break;
                 case 4:
                     pawn.transform.localPosition = new Vector3(0f, -0.49f, -2.713f) + move.transform.position;
@@ -532,7 +531,7 @@ public class GTWorld : MonoBehaviour
     {
         // Progress is the percentage of level length covered, measured from startPositionZ. For
         // example, with length 200 and the tank at z = 114, (114 - 14) * 100 / 200 gives 50.
-        progress = Mathf.FloorToInt(((p).transform.position.z - startPositionZ) * 100f / level.length);
+        progress = Mathf.FloorToInt((p.position.z - startPositionZ) * 100f / level.length);
         // The clamp keeps the value in 0..100 both before the runner reaches startPositionZ and
         // after it passes the end of the track.
         progress = Mathf.Clamp(progress, 0, 100);
@@ -552,9 +551,7 @@ public class GTWorld : MonoBehaviour
                 break;
             case GameState.Gameplay:
                 // character moving
-                var p = move.transform.position;
-                p += camVelocity * Time.fixedDeltaTime;
-                move.transform.position = p;
+                move.transform.position += camVelocity * Time.fixedDeltaTime;
                 // Speed grows with distance travelled: base 2 plus z/41, so at z = 41 the speed is
                 // 3 units per second and at z = 82 it is 4. The new value takes effect on the next
                 // physics step, one step after the position it was derived from.
@@ -603,7 +600,7 @@ public class GTWorld : MonoBehaviour
                     case GameMode.Tank7:
                     case GameMode.Tank8:
                         GenerateProgress(tank.transform);
-                        if ((tank).transform.position.z >= level.length + startPositionZ)
+                        if (tank.transform.position.z >= level.length + startPositionZ)
                         {
                             EnterGameOverState(GameOverType.Win);
                         }
@@ -612,7 +609,7 @@ public class GTWorld : MonoBehaviour
                     case GameMode.Ship2:
                     case GameMode.Ship3:
                         GenerateProgress(ship.transform);
-                        if ((ship).transform.position.z >= level.length + startPositionZ)
+                        if (ship.transform.position.z >= level.length + startPositionZ)
                         {
                             EnterGameOverState(GameOverType.Win);
                         }
@@ -621,9 +618,7 @@ public class GTWorld : MonoBehaviour
                 break;
             case GameState.GameOver:
                 // character moving
-                var p1 = move.transform.position;
-                p1 += camVelocity * Time.fixedDeltaTime;
-                move.transform.position = p1;
+                move.transform.position += camVelocity * Time.fixedDeltaTime;
 
                 // Slerp toward zero at rate fixedDeltaTime * 10 eases the camera target to a stop
                 // after game over, instead of halting it at once.

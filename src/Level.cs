@@ -26,7 +26,7 @@ public class Level : MonoBehaviour
     public void ImportLevelData(LevelData lvlData)
     {
         // Any previous content is destroyed first, so importing twice never leaves duplicates.
-        MMO.Framework.GTTools.DestroyChildren(transform);
+        GTTools.DestroyChildren(transform);
 
         levelData = lvlData;
         length = lvlData.length;
@@ -95,8 +95,7 @@ public class Level : MonoBehaviour
     /// </summary>
     public LevelData ExportLevelData(bool needRegenerate = true)
     {
-        LevelData lvlData = null;
-        return lvlData;
+        return null;
     }
 
     public void Generate(LevelData lvlData)

@@ -192,8 +192,6 @@ public class LevelNumberObstacle : MonoBehaviour
                             rb.angularVelocity = Vector3.zero;
                         }
 
-                        Vector3 targetToMove = Vector3.forward;
-
                         this.rb.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionX;
                         // Pushes the block 0.8 units forward over 0.1 s with x, y and rotation
                         // locked, then stops it dead.

@@ -1,4 +1,5 @@
 using MMO.Framework;
+using MMO.Framework.Resource;
 using UnityEngine;
 
 /// <summary>
@@ -61,7 +62,7 @@ public class LevelNumberObstacleArray : MonoBehaviour
             size = 1f;
         }
         
-        GameObject prefabResource = GTSingleton<MMO.Framework.Resource.GTResourceManager>.Instance.GetObject(prefabPath);
+        GameObject prefabResource = GTSingleton<GTResourceManager>.Instance.GetObject(prefabPath);
         prefabResource.transform.parent = this.transform;
 
         LevelNumberObstacle levelNumberObstacle = GTTools.GET<LevelNumberObstacle>(prefabResource);

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using MMO.Framework;
+using MMO.Framework.Resource;
 
 /// <summary>
 /// Timed debris piece: shrinks over its lifetime, then goes back to the resource pool.
@@ -42,7 +43,7 @@ public class LevelNumberObstacleCraker : MonoBehaviour
             // Only this component is removed, and the object is handed back to the pool; Init must
             // be called again after reuse.
             Destroy(this);
-            GTSingleton<MMO.Framework.Resource.GTResourceManager>.Instance.ReleaseGo(this.path, this.gameObject);
+            GTSingleton<GTResourceManager>.Instance.ReleaseGo(this.path, this.gameObject);
 
             this.startTimer = -1;
         }

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using MMO.Framework;
-using MMO.Framework.Resource;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MMO.Framework;
 using UnityEngine;
 
 /// <summary>
@@ -62,7 +63,7 @@ public class Pawn : MonoBehaviour
         PlayAnimation("die");
 
         // Moved to the Ignore Raycast layer so further collisions no longer count against it.
-        MMO.Framework.GTTools.SetLayer(gameObject, GTLayer.LayerIgnoreRaycast);
+        GTTools.SetLayer(gameObject, GTLayer.LayerIgnoreRaycast);
 
         if (GTWorld.Instance.pawns.Count == 0)
         {

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using MMO.Framework;
 using MMO.Framework.Resource;
 using UnityEngine;
@@ -100,7 +99,7 @@ public class Ship1 : ShipBase
                     lastFireTimer = Time.fixedTime;
                 }
 
-                Vector3 offset = Vector2.zero;
+                Vector3 offset = Vector3.zero;
                 float sensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
 
                 if (Input.GetMouseButtonDown(0) || !lastTouch)

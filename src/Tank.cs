@@ -1,6 +1,5 @@
 using UnityEngine;
 using MMO.Framework;
-using DG.Tweening;
 using MMO.Framework.Resource;
 
 /// <summary>
@@ -67,7 +66,7 @@ public class Tank1 : TankBase
                 }
 
                 rb.velocity = GTWorld.camVelocity;
-                Vector3 offset = Vector2.zero;
+                Vector3 offset = Vector3.zero;
                 float sensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
                 
                 bool ignoreMouse = false;
@@ -183,7 +182,7 @@ public class Tank2 : TankBase
                     lastFireTimer = Time.fixedTime;
                 }
 
-                Vector3 offset = Vector2.zero;
+                Vector3 offset = Vector3.zero;
                 float sensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
 
                 if (Input.GetMouseButtonDown(0) || !lastTouch)

@@ -1,5 +1,4 @@
 using MMO.Framework;
-using MMO.Framework.Audio;
 using MMO.Framework.Resource;
 using UnityEngine;
 /// <summary>
@@ -17,8 +16,8 @@ public class Tank3 : TankBase
     private void Awake()
     {
         rb = GetComponent<Rigidbody>();
-        shellPoint = MMO.Framework.GTTools.GetBone(transform, "ShellPoint");
-        turrent = MMO.Framework.GTTools.GetBone(transform, "Turrent");
+        shellPoint = GTTools.GetBone(transform, "ShellPoint");
+        turrent = GTTools.GetBone(transform, "Turrent");
     }
 
     public override void ResetPlayer()
@@ -78,7 +77,7 @@ public class Tank3 : TankBase
         
         gameObject.SetActive(false);
 
-        GameObject destruction = MMO.Framework.GTSingleton<GTResourceManager>.Instance.GetObject("Prefabs/Components/TankDestruction");
+        GameObject destruction = GTSingleton<GTResourceManager>.Instance.GetObject("Prefabs/Components/TankDestruction");
         // The debris is placed from this transform after deactivation, which still holds the last
         // position and rotation.
         destruction.transform.position = transform.position;
@@ -112,7 +111,7 @@ public class Tank3 : TankBase
                     }
                 }
 
-                Vector3 direction = Vector2.zero;
+                Vector3 direction = Vector3.zero;
                 float mouseSensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
                 // Re-anchoring on press stops a jump from wherever the previous drag ended.
                 if (Input.GetMouseButtonDown(0) || !lastTouch)
@@ -125,7 +124,7 @@ public class Tank3 : TankBase
                 {
                     // Only horizontal drag is used; the delta is per physics step, in screen
                     // pixels.
-                    direction = (Input.mousePosition - lastTouchPos);
+                    direction = Input.mousePosition - lastTouchPos;
                     direction = new Vector3(direction.x, 0, 0);
                     if (Input.touchCount > 1)
                     {

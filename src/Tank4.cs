@@ -1,5 +1,4 @@
 using MMO.Framework;
-using MMO.Framework.Audio;
 using MMO.Framework.Resource;
 using UnityEngine;
 /// <summary>
@@ -16,8 +15,8 @@ public class Tank4 : TankBase
     private void Awake()
     {
         rb = GetComponent<Rigidbody>();
-        shellPoint = MMO.Framework.GTTools.GetBone(transform, "ShellPoint");
-        turrent = MMO.Framework.GTTools.GetBone(transform, "Turrent");
+        shellPoint = GTTools.GetBone(transform, "ShellPoint");
+        turrent = GTTools.GetBone(transform, "Turrent");
     }
 
     public override void ResetPlayer()
@@ -101,7 +100,7 @@ public class Tank4 : TankBase
                     }
                 }
 
-                Vector3 direction = Vector2.zero;
+                Vector3 direction = Vector3.zero;
                 float mouseSensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
                 // Re-anchoring on press stops the first drag step from jumping from an old
                 // position.
@@ -113,7 +112,7 @@ public class Tank4 : TankBase
 
                 if (Input.GetMouseButton(0))
                 {
-                    direction = (Input.mousePosition - lastTouchPos);
+                    direction = Input.mousePosition - lastTouchPos;
                     direction = new Vector3(direction.x, 0, 0);
                     // Multi-touch caps the per-step delta at 42 pixels.
                     if (Input.touchCount > 1)

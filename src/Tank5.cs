@@ -1,5 +1,4 @@
 using MMO.Framework;
-using MMO.Framework.Audio;
 using MMO.Framework.Resource;
 using UnityEngine;
 /// <summary>
@@ -16,8 +15,8 @@ public class Tank5 : TankBase
     private void Awake()
     {
         rb = GetComponent<Rigidbody>();
-        shellPoint = MMO.Framework.GTTools.GetBone(transform, "ShellPoint");
-        turrent = MMO.Framework.GTTools.GetBone(transform, "Turrent");
+        shellPoint = GTTools.GetBone(transform, "ShellPoint");
+        turrent = GTTools.GetBone(transform, "Turrent");
     }
 
     public override void ResetPlayer()
@@ -96,7 +95,7 @@ public class Tank5 : TankBase
                     }
                 }
 
-                Vector3 direction = Vector2.zero;
+                Vector3 direction = Vector3.zero;
                 float mouseSensitivity = Application.isMobilePlatform ? mobileSensitivity : windowSensitivity;
                 // Resetting the anchor on press keeps the first drag delta at zero.
                 if (Input.GetMouseButtonDown(0) || !lastTouch)
@@ -107,7 +106,7 @@ public class Tank5 : TankBase
 
                 if (Input.GetMouseButton(0))
                 {
-                    direction = (Input.mousePosition - lastTouchPos);
+                    direction = Input.mousePosition - lastTouchPos;
                     direction = new Vector3(direction.x, 0, 0);
                     // With two or more touches, the sideways delta is capped at 42 pixels per
                     // step.

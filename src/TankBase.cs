@@ -1,5 +1,4 @@
-using MMO.Framework.Audio;
-using MMO.Framework.Resource;
+using MMO.Framework;
 using UnityEngine;
 
 /// <summary>
@@ -23,8 +22,8 @@ public class TankBase : MonoBehaviour
     private void Awake()
     {
         rb = GetComponent<Rigidbody>();
-        shellPoint = MMO.Framework.GTTools.GetBone(transform, "ShellPoint");
-        turrent = MMO.Framework.GTTools.GetBone(transform, "Turrent");
+        shellPoint = GTTools.GetBone(transform, "ShellPoint");
+        turrent = GTTools.GetBone(transform, "Turrent");
     }
 
     public virtual void ResetPlayer()

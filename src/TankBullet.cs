@@ -1,4 +1,3 @@
-using MMO.Framework.Audio;
 using MMO.Framework.Resource;
 using UnityEngine;
 public class TankBullet : MonoBehaviour

@@ -1,5 +1,4 @@
 using MMO.Framework;
-using MMO.Framework.Pool;
 using MMO.Framework.Resource;
 using UnityEngine;
 

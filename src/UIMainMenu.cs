@@ -1,4 +1,5 @@
 using DG.Tweening;
+using MMO.Framework.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,7 +7,7 @@ using UnityEngine.UI;
 /// One window holds both the main menu and the game-over panel; RefreshUI picks which is visible
 /// from the world state.
 /// </summary>
-public class UIMainMenu : MMO.Framework.UI.GTWindow
+public class UIMainMenu : GTWindow
 {
     private GameObject mainMenuGameObject;
     private GameObject gameOverGameObject;
@@ -25,10 +26,10 @@ public class UIMainMenu : MMO.Framework.UI.GTWindow
 
     public UIMainMenu()
     {
-        Type = MMO.Framework.UI.EWindowType.Window;
+        Type = EWindowType.Window;
         Path = "UI/UIMainMenu";
-        MaskType = MMO.Framework.UI.EWindowMaskType.None;
-        ShowMode = MMO.Framework.UI.EWindowShowMode.HideOther;
+        MaskType = EWindowMaskType.None;
+        ShowMode = EWindowShowMode.HideOther;
     }
 
     protected override void OnAwake()
@@ -117,14 +118,14 @@ public class UIMainMenu : MMO.Framework.UI.GTWindow
                     {
                         case GameOverType.Win:
                             {
-                                this.gameOverText.text = string.Format("Tap To Continue");
+                                this.gameOverText.text = "Tap To Continue";
                                 this.gameOverLevelText.text = string.Format("Level {0}", GTData.Prefs.level);
-                                this.gameOverLevelCompleteText.text = string.Format("Completed!");
+                                this.gameOverLevelCompleteText.text = "Completed!";
                             }
                             break;
                         case GameOverType.Crash:
                             {
-                                this.gameOverText.text = string.Format("Tap To Restart");
+                                this.gameOverText.text = "Tap To Restart";
                                 this.gameOverLevelText.text = string.Format("Level {0}", GTData.Prefs.level);
                                 // progress is printed as is, so it is expected as a percentage
                                 // value, e.g. 45 gives "45% Completed".
