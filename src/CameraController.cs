@@ -15,7 +15,7 @@ public class CameraController : MonoBehaviour
     public Transform bottomDestroyer;
     public Transform motionTrigger;
 
-    private Camera m_CamTransform;
+    private Camera m_Camera;
 
     private Vector3 posAddShake;
     private Vector3 rotAddShake;
@@ -27,7 +27,7 @@ public class CameraController : MonoBehaviour
 
     void Start()
     {
-        m_CamTransform = GetComponent<Camera>();
+        m_Camera = GetComponent<Camera>();
     }
 
     void LateUpdate()

@@ -35,8 +35,8 @@ public class Level : MonoBehaviour
         {
             LevelObstacleData levelObstacleData = levelData.obstacles[a];
 
-            GameObject levelObastacleArrayGo = new GameObject("LevelObstacleArray");
-            LevelObstacleArray levelObstacleArray = levelObastacleArrayGo.AddComponent<LevelObstacleArray>();
+            GameObject levelObstacleArrayGo = new GameObject("LevelObstacleArray");
+            LevelObstacleArray levelObstacleArray = levelObstacleArrayGo.AddComponent<LevelObstacleArray>();
             levelObstacleArray.transform.parent = transform;
             // Obstacle arrays are placed by world position from the data, while number rows below
             // use a position relative to this level.
@@ -67,15 +67,15 @@ public class Level : MonoBehaviour
             levelObstacleArray.Generate();
 
             // The index is put in the name only for telling children apart in the hierarchy.
-            levelObastacleArrayGo.name = string.Format("LevelObstacleArray {0}", a);
+            levelObstacleArrayGo.name = string.Format("LevelObstacleArray {0}", a);
         }
 
         for (int a = 0; a < levelData.numberObstacles.Count; a++)
         {
             LevelNumberObstacleData levelNumberObstacleData = levelData.numberObstacles[a];
 
-            GameObject levelNumberObastacleArrayGo = new GameObject("LevelNumberObstacleArray");
-            LevelNumberObstacleArray levelNumberObstacleArray = levelNumberObastacleArrayGo.AddComponent<LevelNumberObstacleArray>();
+            GameObject levelNumberObstacleArrayGo = new GameObject("LevelNumberObstacleArray");
+            LevelNumberObstacleArray levelNumberObstacleArray = levelNumberObstacleArrayGo.AddComponent<LevelNumberObstacleArray>();
             levelNumberObstacleArray.transform.parent = transform;
             // Rows start 20 units in and are 7 apart, e.g. row 3 sits at z = 3 * 7 + 20 = 41.
             levelNumberObstacleArray.transform.localPosition = new Vector3(0, 0, a * numberObstacleArrayOffset + 20);
@@ -86,7 +86,7 @@ public class Level : MonoBehaviour
             levelNumberObstacleArray.numberData4 = levelNumberObstacleData.numberData4;
             levelNumberObstacleArray.Generate();
 
-            levelNumberObastacleArrayGo.name = string.Format("LevelNumberObstacleArray {0}", a);
+            levelNumberObstacleArrayGo.name = string.Format("LevelNumberObstacleArray {0}", a);
         }
     }
 

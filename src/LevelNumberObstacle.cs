@@ -35,7 +35,7 @@ public class LevelNumberObstacle : MonoBehaviour
 
     private bool hasCollision;
 
-    private Tweener tw;
+    private Tweener pushTweener;
 
     private void Awake()
     {
@@ -162,9 +162,9 @@ public class LevelNumberObstacle : MonoBehaviour
         }
     }
 
-    private void OnCollisionEnter(Collision collsion)
+    private void OnCollisionEnter(Collision collision)
     {
-        switch (collsion.gameObject.layer)
+        switch (collision.gameObject.layer)
         {
             case (int)GTLayerMask.LAYER_BULLET:
                 {
@@ -183,10 +183,10 @@ public class LevelNumberObstacle : MonoBehaviour
                     {
                         // Cancel a knock-back still running so repeated hits restart it from the
                         // current position instead of fighting each other.
-                        if (tw != null)
+                        if (pushTweener != null)
                         {
-                            tw.Kill();
-                            tw = null;
+                            pushTweener.Kill();
+                            pushTweener = null;
 
                             rb.velocity = Vector3.zero;
                             rb.angularVelocity = Vector3.zero;
@@ -195,7 +195,7 @@ public class LevelNumberObstacle : MonoBehaviour
                         this.rb.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionX;
                         // Pushes the block 0.8 units forward over 0.1 s with x, y and rotation
                         // locked, then stops it dead.
-                        tw = rb.DOMove(transform.position + Vector3.forward * 0.8f, 0.1f).OnComplete(() => 
+                        pushTweener = rb.DOMove(transform.position + Vector3.forward * 0.8f, 0.1f).OnComplete(() => 
                         {
                             rb.velocity = Vector3.zero;
                             rb.angularVelocity = Vector3.zero;
@@ -207,7 +207,7 @@ public class LevelNumberObstacle : MonoBehaviour
                         // A hit more than 0.2 units to the right of centre pushes the block
                         // forward-left and spins it about y; the mirror case is handled below, and
                         // a centred hit pushes straight forward.
-                        if (collsion.transform.position.x > this.transform.position.x + 0.2f)
+                        if (collision.transform.position.x > this.transform.position.x + 0.2f)
                         {
                             this.rb.constraints = RigidbodyConstraints.FreezeRotationZ | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX;
                             Vector3 targetToMove = Vector3.forward - Vector3.right * 0.5f;
@@ -219,7 +219,7 @@ public class LevelNumberObstacle : MonoBehaviour
 
                             rb.angularVelocity = new Vector3(0, -7, 0);
                         }
-                        else if (collsion.transform.position.x < this.transform.position.x - 0.2f)
+                        else if (collision.transform.position.x < this.transform.position.x - 0.2f)
                         {
                             this.rb.constraints = RigidbodyConstraints.FreezeRotationZ | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX;
                             Vector3 targetToMove = Vector3.forward + Vector3.right * 0.5f;
@@ -240,7 +240,7 @@ public class LevelNumberObstacle : MonoBehaviour
                     }
 
                     // Assumes every object on the bullet layer carries TankBullet.
-                    TankBullet bullet = collsion.gameObject.GetComponent<TankBullet>();
+                    TankBullet bullet = collision.gameObject.GetComponent<TankBullet>();
                     bullet.DestroySelf();
 
                     // The explosion takes the block's final material, so it matches the colour it

@@ -43,13 +43,13 @@ public class LevelObstacle : MonoBehaviour
     /// <summary>
     /// Collisions are ignored unless the obstacle is moving.
     /// </summary>
-    void OnCollisionEnter(Collision collsion)
+    void OnCollisionEnter(Collision collision)
     {
         if (isMovingObject == false)
         {
             return;
         }
-        switch (collsion.gameObject.layer)
+        switch (collision.gameObject.layer)
         {
             // Touching another obstacle only stops the tween; the obstacle keeps isMovingObject
             // set.

@@ -12,7 +12,7 @@ public class Ship1 : ShipBase
     private float lastFireTimer;
     private int bulletIndex = 0;
     private bool isDead;
-    private float pitch;
+    private float roll;
     private float lastDragTimer;
 
     public override void ResetPlayer()
@@ -117,20 +117,20 @@ public class Ship1 : ShipBase
 
                     if (Mathf.Abs(offset.x) > 0.001f)
                     {
-                        // Pitch is nudged and then eased towards ±45 against the drag direction: a
+                        // Roll is nudged and then eased towards ±45 against the drag direction: a
                         // drag to the right banks to -45.
-                        pitch += Time.fixedDeltaTime * 10f;
-	                    pitch = Mathf.Lerp(pitch, offset.x > 0 ? -45 : 45, Time.fixedDeltaTime * 5f);
+                        roll += Time.fixedDeltaTime * 10f;
+	                    roll = Mathf.Lerp(roll, offset.x > 0 ? -45 : 45, Time.fixedDeltaTime * 5f);
                         lastDragTimer = Time.fixedTime;
                     }
                     else if ((Time.fixedTime - lastDragTimer) > 0.1f)
                     {
-                        pitch = Mathf.Lerp(pitch, 0, Time.fixedDeltaTime * 5f);
+                        roll = Mathf.Lerp(roll, 0, Time.fixedDeltaTime * 5f);
                     }
                 }
                 else
                 {
-                    pitch = Mathf.Lerp(pitch, 0, Time.fixedDeltaTime * 5f);
+                    roll = Mathf.Lerp(roll, 0, Time.fixedDeltaTime * 5f);
                 }
 
                 // The pixel delta is capped at ±10000 before it is turned into movement.
@@ -140,7 +140,7 @@ public class Ship1 : ShipBase
                 // Movement is per step: the camera velocity plus the drag delta times sensitivity,
                 // times the fixed timestep.
                 transform.position += (GTWorld.camVelocity + offset * sensitivity) * Time.fixedDeltaTime;
-                transform.eulerAngles = new Vector3(0f, 0f, pitch);
+                transform.eulerAngles = new Vector3(0f, 0f, roll);
 
                 if (rb.transform.position.x > 4.5f)
                 {
@@ -154,8 +154,8 @@ public class Ship1 : ShipBase
                 break;
             case GameState.GameOver:
                 transform.position += GTWorld.camVelocity * Time.fixedDeltaTime;
-                pitch = Mathf.Lerp(pitch, 0, Time.fixedDeltaTime * 5f);
-				transform.eulerAngles = new Vector3(0, 0, pitch);
+                roll = Mathf.Lerp(roll, 0, Time.fixedDeltaTime * 5f);
+				transform.eulerAngles = new Vector3(0, 0, roll);
                 break;
         }
 

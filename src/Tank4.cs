@@ -39,9 +39,9 @@ public class Tank4 : TankBase
     {
         // Index 0 spawns at -0.125 on x, index 1 at +0.125, so consecutive shots alternate
         // barrels.
-        float buletX = (bulletIndex == 1 ? 1.0f : -1.0f) * 0.125f;
+        float bulletX = (bulletIndex == 1 ? 1.0f : -1.0f) * 0.125f;
         GameObject obj = GTResourceManager.Instance.GetObject("Prefabs/Players/TankBullet");
-        obj.transform.position = shellPoint.transform.position + new Vector3(buletX, 0.0f, 0.0f);
+        obj.transform.position = shellPoint.transform.position + new Vector3(bulletX, 0.0f, 0.0f);
         obj.transform.forward = shellPoint.transform.forward;
         GTTools.GET<TankBullet>(obj).Init(30f);
         bulletIndex++;

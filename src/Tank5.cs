@@ -37,9 +37,9 @@ public class Tank5 : TankBase
     public override void Fire()
     {
         // Left barrel at index 0 (-0.125), right at index 1 (+0.125), alternating each shot.
-        float buletX = (bulletIndex == 1 ? 1.0f : -1.0f) * 0.125f;
+        float bulletX = (bulletIndex == 1 ? 1.0f : -1.0f) * 0.125f;
         GameObject obj = GTResourceManager.Instance.GetObject("Prefabs/Players/TankBullet");
-        obj.transform.position = shellPoint.transform.position + new Vector3(buletX, 0.0f, 0.0f);
+        obj.transform.position = shellPoint.transform.position + new Vector3(bulletX, 0.0f, 0.0f);
         obj.transform.forward = shellPoint.transform.forward;
         GTTools.GET<TankBullet>(obj).Init(30f);
         bulletIndex++;

@@ -10,8 +10,8 @@ public class TankDestruction : MonoBehaviour
 
 	private float explosionTimer = 0.0f;
 
-	public float RandomMinScale = 20f; 	// Defines the osbtacle minimum scale (use decimals)
-    public float RandomMaxScale = 20f; 	// Defines the osbtacle maximum scale (use decimals)
+	public float RandomMinScale = 20f; 	// Defines the obstacle minimum scale (use decimals)
+    public float RandomMaxScale = 20f; 	// Defines the obstacle maximum scale (use decimals)
     public float LifeTimeObjectMin = 2f;  // Obstacle life duration minimum seconds   
     public float LifeTimeObjectMax = 3f;  // Obstacle life duration maximum seconds
 

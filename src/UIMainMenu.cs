@@ -22,7 +22,7 @@ public class UIMainMenu : GTWindow
     private Image gameOverBackground;
 
     private RectTransform handTransform;
-    private Tweener tr;
+    private Tweener handTweener;
 
     public UIMainMenu()
     {
@@ -66,9 +66,9 @@ public class UIMainMenu : GTWindow
 
                     // Kill the previous hand tween first, otherwise each return to the menu stacks
                     // another endless yoyo on the same RectTransform.
-                    if (tr != null)
+                    if (handTweener != null)
                     {
-                        tr.Kill();
+                        handTweener.Kill();
                     }
 
                     // The hand is reset to the left end before the new tween starts, so it always
@@ -79,7 +79,7 @@ public class UIMainMenu : GTWindow
                     {
                         // Loops of -1 repeat forever; Yoyo makes one second each way, so a full
                         // left-right-left cycle takes 2 s.
-                        tr = handTransform.DOAnchorPos3D(new Vector3(90, -262, 0), 1).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
+                        handTweener = handTransform.DOAnchorPos3D(new Vector3(90, -262, 0), 1).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
                     });
                 }
                 break;
