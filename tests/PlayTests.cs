@@ -6,9 +6,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job, started as the program starts it, with scripted pointer input.
+/// One test for each part of play, started as the program starts it, with scripted pointer input.
 /// </summary>
-public class JobTests : GameTest
+public class PlayTests : GameTest
 {
     [Fact]
     public void StartShowsTheMainMenuTheLevelAndTheProgressMarkers()
